@@ -1,4 +1,5 @@
-using Common.UnitsCalc.Models;
+using NorvoTix.Common.UnitsCalc;
+using NorvoTix.Common.UnitsCalc.Models;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,4 +1,4 @@
-using Common.UnitsCalc.Models;
+using NorvoTix.Common.UnitsCalc.Models;
 using NorvoTix.Common.Drugs.Models;
 using System.Collections.Generic;
 

@@ -1,7 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common.UnitsCalc.Models;
+using NorvoTix.Common.UnitsCalc;
+using NorvoTix.Common.UnitsCalc.Models;
 using UMKBCoreAPI.Models.Api.Requests.Anj;
 using UMKBCoreAPI.Models.Api.Responses.Anj;
 

@@ -1553,7 +1553,7 @@ namespace NorvoTix.Common
         /// </summary>
         /// <param name="drugs"></param>
         /// <returns></returns>
-        public async static Task<ResponseMNNName> GetMNNFromTNFP(List<Drug> drugs)
+        public async static Task<ResponseMNNName> GetMNNFromTNFP(List<Drugs.Models.Drug> drugs)
         {
             // Maps each distinct drug id to its library 52 big id, or to 0 while that id is still
             // unresolved.
