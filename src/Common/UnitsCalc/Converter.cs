@@ -189,7 +189,7 @@ namespace Common.UnitsCalc
             {
                 // Both unit texts go in one request, and the answer lists are read by position:
                 // index 0 is the original unit and index 1 is the target.
-                ResponseSearchConceptList names = await CoreApi.UmkbApi.AnjAsync.SearchConceptList(new RequestSearchConceptList()
+                ResponseSearchConceptList names = await NorvoTix.Common.CoreApi.UmkbApi.AnjAsync.SearchConceptList(new RequestSearchConceptList()
                 {
                     Key = Constants.Keys.ConceptList,
                     Chain = 1,

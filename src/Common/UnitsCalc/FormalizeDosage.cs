@@ -129,7 +129,7 @@ namespace Common.UnitsCalc
                 List<string> searchnames_l = searchnames.ToList();
                 //отправить в ЮВКС запрос о нахождении всех единиц измерения
                 int counter = searchnames_l.Count;
-                ResponseSearchConceptList namesc = await CoreApi.UmkbApi.AnjAsync.SearchConceptList(new RequestSearchConceptList()
+                ResponseSearchConceptList namesc = await NorvoTix.Common.CoreApi.UmkbApi.AnjAsync.SearchConceptList(new RequestSearchConceptList()
                 {
                     Key = Constants.Keys.ConceptList,
                     Chain = 1,
