@@ -95,8 +95,7 @@ namespace Common.UnitsCalc
                                         // durationUnit is still empty.
                                         complexUnit p2 = Converter.ToPrimary((double)cunit[2].value, cunit[2].id);
                                         drugs[i].calc.durationCount = p2.value;
-                                        drugs[i].calc.dosageBaseUnit = p2.id;
-                                        drugs[i].calc.dosageUnit = cunit[2].id;
+                                        drugs[i].calc.durationUnit = p2.id;
                                     }
                                 }
                                 else//Если не сложная
