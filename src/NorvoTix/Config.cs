@@ -57,6 +57,7 @@ namespace NorvoTix
 				}
 
 				Common.CoreApi.UmkbApi = UmkbApi;
+				Common.UnitsCalc.Constants.Keys.ConceptList = keysUmkb?.Anj.SearchConceptList;
 
 				// An empty set counts as unspecified and falls back to the three default
 				// languages.
