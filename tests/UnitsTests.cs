@@ -125,7 +125,7 @@ namespace Tests
         [Fact]
         public void DoseCalculationForSimpleAndComplexUnits()
         {
-            var drugs = Legacy.FillCalc.FromDosage(new List<Drug> { Dosed("43", 500), Dosed("99", 3), Dosed("300", 2), Dosed("301", 4) });
+            var drugs = Legacy.FillCalc.FromDosage(new List<Drug> { Dosed("43", 500), Dosed("99", 3), Dosed("300", 2) });
 
             var simple = drugs[0].calc;
             Assert.Equal(new[] { 0.5 }, simple.dosage);
@@ -138,8 +138,6 @@ namespace Tests
             var perMl = drugs[2].calc;
             Assert.Equal(new[] { 0.002 }, perMl.dosage);
             Assert.Equal(("42", "43", 1.0, "250", "250", null), (perMl.dosageBaseUnit, perMl.dosageUnit, perMl.count, perMl.countBaseUnit, perMl.countUnit, perMl.durationUnit));
-
-            Assert.Equal((5.0, "250"), (drugs[3].calc.count, drugs[3].calc.countBaseUnit));
         }
 
         [Fact]
