@@ -106,6 +106,16 @@ namespace Tests
         }
 
         [Fact]
+        public async Task DosageStringWithDurationNamesItsUnit()
+        {
+            var answer = await Legacy.FormalizeDosage.ParseForMisAsync(new MisParseRequest { fpdosage = "2г/1л/12ч" });
+            Assert.Equal(((double?)12, "ч"), (answer.use_duration, answer.use_duration_unit));
+
+            answer = await Legacy.FormalizeDosage.ParseForMisAsync(new MisParseRequest { fpdosage = "100мг/5мл/24час", lang = "en" });
+            Assert.Equal(((double?)24, "h"), (answer.use_duration, answer.use_duration_unit));
+        }
+
+        [Fact]
         public async Task PercentUnknownAndEmptyDosageStrings()
         {
             var percent = await Legacy.FormalizeDosage.ParseForMisAsync(new MisParseRequest { fpdosage = "5%" });

@@ -243,12 +243,12 @@ namespace Common.UnitsCalc
             {
                 //время не дополняем. если не указали значит 1
                 response.use_duration = time[0].value;
-                // Duration is never converted to a primary unit. use_duration_unit_id is set only
-                // when the raw unit text is itself a number.
+                // Duration is never converted to a primary unit. A recognised unit text sets
+                // use_duration_unit_id to its id; otherwise only a raw text that is a number does.
                 if (namesoriginal.ContainsKey(time[0].unit))
                 {
                     response.use_duration_unit = namesoriginal[time[0].unit];
-                    if (uint.TryParse(time[0].unit, out uint intdurationunit))
+                    if (uint.TryParse(response.use_duration_unit, out uint intdurationunit))
                     {
                         response.use_duration_unit_id = intdurationunit;
                     }
