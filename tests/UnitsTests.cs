@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using NorvoTix.Common.Drugs.Models;
 using NorvoTix.Common.General.Models;
@@ -32,6 +33,19 @@ namespace Tests
                 var target = fromPrimary(2.5, "44");
                 Assert.Equal(("44", 2500000.0), (target.id, target.value));
             }
+        }
+
+        [Fact]
+        public void UnitTablesThatFailedOnFirstUseLoadOnTheNextRead()
+        {
+            // A fresh copy of the library, whose unit caches are first read before Config.Initialize
+            // gives them a client.
+            var library = new System.Runtime.Loader.AssemblyLoadContext(null, true).LoadFromAssemblyPath(typeof(NorvoTix.Config).Assembly.Location);
+            var converters = new[] { "Common.UnitsCalc.Converter", "NorvoTix.Common.UnitsCalc.Converter" }.Select(x => library.GetType(x).GetMethod("ToPrimary")).ToList();
+            converters.ForEach(toPrimary => Assert.ThrowsAny<Exception>(() => toPrimary.Invoke(null, new object[] { 2500.0, "43" })));
+
+            Assert.Null(library.GetType("NorvoTix.Config").GetMethod("Initialize").Invoke(null, new object[] { Kb.Keys(), null, Kb.Path, null }));
+            converters.ForEach(toPrimary => Assert.Equal(2.5, ((dynamic)toPrimary.Invoke(null, new object[] { 2500.0, "43" })).value));
         }
 
         [Theory]
@@ -127,6 +141,11 @@ namespace Tests
 
             var empty = await Legacy.FormalizeDosage.ParseAsync("", "ru");
             Assert.Equal(("200", 0), (empty.alert.Code, empty.dosage.Count));
+            empty = await Legacy.FormalizeDosage.ParseAsync("   ", "ru");
+            Assert.Equal(("200", 0), (empty.alert.Code, empty.dosage.Count));
+
+            var emptyPart = await Legacy.FormalizeDosage.ParseAsync("10мг/", "ru");
+            Assert.Equal(new[] { 0.01 }, emptyPart.dosage);
         }
 
         private static Drug Dosed(string unit, double value) =>

@@ -19,12 +19,17 @@ namespace Common.UnitsCalc
 
         /// <summary>
         /// Reading both properties here loads both caches when the class is first used, so later
-        /// reads rarely call the reference service.
+        /// reads rarely call the reference service. A load that throws leaves its cache null, so
+        /// the next read retries it.
         /// </summary>
         static Cache()
         {
-            var d = Derivative;
-            var c = Complex;
+            try
+            {
+                var d = Derivative;
+                var c = Complex;
+            }
+            catch { }
         }
 
         /// <summary>
@@ -75,7 +80,8 @@ namespace Common.UnitsCalc
             {
                 return;
             }
-            _derivative = new Dictionary<string, complexUnit>();
+            // Filled before it is published, so a concurrent reader never sees a half-filled cache.
+            var derivative = new Dictionary<string, complexUnit>();
             foreach (var id in response.units)
             {
                 if (id.Value == null)
@@ -86,15 +92,16 @@ namespace Common.UnitsCalc
                 {
                     // The first mapping seen for a unit id wins. Later duplicates and blank ids
                     // are dropped.
-                    if (string.IsNullOrEmpty(unit.id) || _derivative.ContainsKey(unit.id))
+                    if (string.IsNullOrEmpty(unit.id) || derivative.ContainsKey(unit.id))
                     {
                         continue;
                     }
                     // The key is the derived unit. The stored id is its group key, the primary
                     // unit, and value is the factor used by Converter: primary = derived / value.
-                    _derivative.Add(unit.id, new complexUnit() { id = id.Key, value=unit.value});
+                    derivative.Add(unit.id, new complexUnit() { id = id.Key, value=unit.value});
                 }
             }
+            _derivative = derivative;
         }
 
         private static void CreateComplexAsync()
@@ -105,9 +112,9 @@ namespace Common.UnitsCalc
             {
                 return;
             }
-            // Only lists with more than one part are kept. Every stored entry therefore has
-            // indexes 0 and 1, which FillCalc reads without checking.
-            _complex = response.units.Where(x => x.Value.Count > 1).ToDictionary(x => x.Key, x => x.Value);
+            // Only lists with more than one part are kept, and null lists are skipped. Every stored
+            // entry therefore has indexes 0 and 1, which FillCalc reads without checking.
+            _complex = response.units.Where(x => x.Value != null && x.Value.Count > 1).ToDictionary(x => x.Key, x => x.Value);
 
         }
 

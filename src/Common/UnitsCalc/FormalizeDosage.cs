@@ -172,7 +172,7 @@ namespace Common.UnitsCalc
                 }
                 else
                 {
-                    response.alert = namesc.Alert;
+                    response.alert = namesc.Alert ?? new UMKBCoreAPI.Models.Api.Responses.Alert() { Code = "500", Level = "error" };
                     response.alert.Message = "Common.FormalizeDosage.ParseAsync: Umkb.SearchConceptList returned an invalid result";
                     return response;
                 }
@@ -274,9 +274,10 @@ namespace Common.UnitsCalc
         /// <returns></returns>
         static ParseDVKresult ParseDVK(string args)
         {
+            // An empty part (a blank string or an empty slash part) has no values and no units.
             if (string.IsNullOrEmpty(args))
             {
-                return null;
+                return new ParseDVKresult();
             }
             ParseDVKresult response = new ParseDVKresult();
             // Parts are read right to left so that a part without a unit borrows the unit of the

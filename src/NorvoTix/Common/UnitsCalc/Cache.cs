@@ -15,12 +15,16 @@ namespace NorvoTix.Common.UnitsCalc
 
         /// <summary>
         /// Touching both properties here loads both tables on first use of the class. An exception
-        /// thrown while loading would surface as a TypeInitializationException.
+        /// thrown while loading leaves the table null, so the next property read tries again.
         /// </summary>
         static Cache()
         {
-            var g = Derivative;
-            var k = Complex;
+            try
+            {
+                var g = Derivative;
+                var k = Complex;
+            }
+            catch { }
         }
 
         /// <summary>
@@ -67,7 +71,8 @@ namespace NorvoTix.Common.UnitsCalc
                 return;
             }
 
-            _derivative = new Dictionary<string, complexUnit>();
+            // Filled before it is published, so a concurrent reader never sees a half-filled table.
+            var derivative = new Dictionary<string, complexUnit>();
 
             foreach (var i in answer.units)
             {
@@ -83,20 +88,21 @@ namespace NorvoTix.Common.UnitsCalc
                         continue;
                     }
 
-                    if (_derivative.ContainsKey(j.id))
+                    if (derivative.ContainsKey(j.id))
                     {
                         continue;
                     }
 
                     // The stored id is the primary unit (the outer key), not the derived unit
                     // itself.
-                    _derivative.Add(j.id, new complexUnit
+                    derivative.Add(j.id, new complexUnit
                     {
                         id = i.Key,
                         value = j.value
                     });
                 }
             }
+            _derivative = derivative;
         }
 
         private static void CreateComplexAsync()
@@ -108,8 +114,8 @@ namespace NorvoTix.Common.UnitsCalc
                 return;
             }
 
-            // Only entries with more than one unit are kept. A null list here would throw.
-            _complex = answer.units.Where(x => x.Value.Count > 1).ToDictionary(x => x.Key, x => x.Value);
+            // Only entries with more than one unit are kept; a null list is skipped.
+            _complex = answer.units.Where(x => x.Value != null && x.Value.Count > 1).ToDictionary(x => x.Key, x => x.Value);
         }
     }
 }
