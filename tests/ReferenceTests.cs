@@ -51,6 +51,7 @@ namespace Tests
             Assert.Equal(("таблетка", "табл."), (Cache.GetUnit(342, "en").value, Cache.GetUnit(342, "en").valueshort));
             Assert.Equal("Наружно", Cache.GetDrugMethods(260000082, "en").value);
             Assert.Equal("миллиграмм", Cache.GetUnit(43, "de").value);
+            Assert.Equal("Таблетки", Cache.GetLF(690000948, null).value);
             Assert.Equal(43u, Cache.GetUnit("мг", "de").value);
 
             Assert.Equal("404", Cache.GetUnit(9999, "ru").alert.Code);
@@ -74,11 +75,12 @@ namespace Tests
                 new Drug { id = "620000001" },
                 new Drug { id = "620000002" },
                 new Drug { id = "620000099", mnnname = "Coffeinum", name = "Кофеин" },
-                new Drug { id = "620000098", name = "Aqua" }
+                new Drug { id = "620000098", name = "Aqua" },
+                new Drug { name = "Glucosum" }
             });
 
             Assert.Null(answer.Alert);
-            Assert.Equal(new[] { "Ibuprofeni", "Paracetamoli", "Amoxicillinum", "Coffeinum", "Aqua" }, answer.Names);
+            Assert.Equal(new[] { "Ibuprofeni", "Paracetamoli", "Amoxicillinum", "Coffeinum", "Aqua", "Glucosum" }, answer.Names);
         }
 
         [Fact]

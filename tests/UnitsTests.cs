@@ -57,6 +57,9 @@ namespace Tests
 
             Assert.Equal("200", answer.alert.Code);
             Assert.Equal((3.0, 3000.0, "250", 300.0, "99"), (answer.originalvalue, answer.basevalue, answer.baseunit, answer.targetvalue, answer.targetunit));
+
+            answer = Simple(legacy)(new RequestConvert { value = 3, originalunit = "43", targetunit = "250" });
+            Assert.Equal(("400", null), (answer.alert.Code, answer.targetvalue));
         }
 
         [Theory]

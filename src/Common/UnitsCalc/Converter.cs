@@ -161,6 +161,14 @@ namespace Common.UnitsCalc
                 response.alert.Level = "error";
                 return response;
             }
+            // A target with another primary unit (mass to volume, say) has no conversion.
+            if (Cache.Derivative[request.targetunit].id != response.baseunit)
+            {
+                response.alert.Code = "400";
+                response.alert.Message = "Common.UnitsCalc.Convert.Simple: Units of different quantities";
+                response.alert.Level = "error";
+                return response;
+            }
             response.targetvalue = conv.value;
             response.targetunit = conv.id;
             return response;

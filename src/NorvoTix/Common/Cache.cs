@@ -130,7 +130,7 @@ namespace NorvoTix.Common
                 // SystemSP, which is shared by all locales, not only this one.
                 if (resetCache)
                 {
-                    _locales.Remove(locale);
+                    _locales.Remove(locale.ToLower());
                     SystemSP.Clear();
                 }
                 var SystemSPUmkbResp = CoreApi.UmkbApi.Umkb.GetSemanticBigId(new UMKBCoreAPI.Models.Api.Requests.Umkb.RequestGetSemanticBigId()
@@ -1154,15 +1154,15 @@ namespace NorvoTix.Common
         public static ResponseName GetLF(uint BigId, string locale)
         {
             ResponseName responseName = new ResponseName();
-            // An unknown locale returns an empty response with no alert, while the checks below
-            // fall back to "ru". This check runs before the read lock is taken.
-            if (!_locales.ContainsKey(locale))
-            {
-                return responseName;
-            }
             locker.EnterReadLock();
             try
             {
+                // An unknown locale returns an empty response with no alert, while a null or empty
+                // one falls back to "ru" below.
+                if (!string.IsNullOrEmpty(locale) && !_locales.ContainsKey(locale))
+                {
+                    return responseName;
+                }
                 if (string.IsNullOrEmpty(locale) || !_locales.ContainsKey(locale))
                 {
                     locale = "ru";
@@ -1487,11 +1487,20 @@ namespace NorvoTix.Common
         /// <returns></returns>
         public static string GetMNNNominative(System.UInt64 longId)
         {
-            if (_mnn.Nominative.ContainsKey(longId))
+            // Read under the lock, since MNNInitialize adds names under the write lock.
+            locker.EnterReadLock();
+            try
             {
-                return _mnn.Nominative[longId];
+                if (_mnn.Nominative.ContainsKey(longId))
+                {
+                    return _mnn.Nominative[longId];
+                }
+                return null;
             }
-            return null;
+            finally
+            {
+                locker.ExitReadLock();
+            }
         }
 
         /// <summary>
@@ -1505,11 +1514,20 @@ namespace NorvoTix.Common
             // Converts a library 52 big id to the composite key. For example, 520000123 gives
             // (520000123 - 520000000) * 10000 + 52 = 1230052.
             System.UInt64 longId = ((System.UInt64)bigId - 520000000) * 10000 + 0x34;
-            if (_mnn.Nominative.ContainsKey(longId))
+            // Read under the lock, since MNNInitialize adds names under the write lock.
+            locker.EnterReadLock();
+            try
             {
-                return _mnn.Nominative[longId];
+                if (_mnn.Nominative.ContainsKey(longId))
+                {
+                    return _mnn.Nominative[longId];
+                }
+                return null;
             }
-            return null;
+            finally
+            {
+                locker.ExitReadLock();
+            }
         }
 
         /// <summary>
@@ -1519,11 +1537,20 @@ namespace NorvoTix.Common
         /// <returns></returns>
         public static string GetMNNGenitive(System.UInt64 longId)
         {
-            if (_mnn.Genitive.ContainsKey(longId))
+            // Read under the lock, since MNNInitialize adds names under the write lock.
+            locker.EnterReadLock();
+            try
             {
-                return _mnn.Genitive[longId];
+                if (_mnn.Genitive.ContainsKey(longId))
+                {
+                    return _mnn.Genitive[longId];
+                }
+                return null;
             }
-            return null;
+            finally
+            {
+                locker.ExitReadLock();
+            }
         }
 
         /// <summary>
@@ -1535,11 +1562,20 @@ namespace NorvoTix.Common
         public static string GetMNNGenitive(System.UInt32 bigId)
         {
             System.UInt64 longId = ((System.UInt64)bigId - 520000000) * 10000 + 0x34;
-            if (_mnn.Genitive.ContainsKey(longId))
+            // Read under the lock, since MNNInitialize adds names under the write lock.
+            locker.EnterReadLock();
+            try
             {
-                return _mnn.Genitive[longId];
+                if (_mnn.Genitive.ContainsKey(longId))
+                {
+                    return _mnn.Genitive[longId];
+                }
+                return null;
             }
-            return null;
+            finally
+            {
+                locker.ExitReadLock();
+            }
         }
 
         public class ResponseMNNName
@@ -1563,7 +1599,7 @@ namespace NorvoTix.Common
             {
                 foreach (var d in drugs)
                 {
-                    if (!TNFPToDV.ContainsKey(d.id) && !string.IsNullOrWhiteSpace(d.id)) //TNFPToDV - tn in DV
+                    if (!string.IsNullOrWhiteSpace(d.id) && !TNFPToDV.ContainsKey(d.id)) //TNFPToDV - tn in DV
                     {
                         // An id that fails to parse becomes 0, which is not library 52, so it is
                         // queued for graph resolution.
@@ -1623,7 +1659,7 @@ namespace NorvoTix.Common
                 foreach (var d in drugs)
                 {
                     // Duplicate drug ids share one resolved entry but still add one name each.
-                    if (TNFPToDV.ContainsKey(d.id))
+                    if (d.id != null && TNFPToDV.ContainsKey(d.id))
                     {
                         string name = GetMNNGenitive(TNFPToDV[d.id]);
                         if (!string.IsNullOrWhiteSpace(name))

@@ -194,12 +194,20 @@ namespace NorvoTix.Common.UnitsCalc
             response.baseunit = baseUnit.id;
 
             // Chaining through the primary value makes the conversion work for any pair defined
-            // relative to the same primary unit.
+            // relative to the same primary unit; a target under another one answers 400.
             baseUnit = FromPrimaryVerify(baseUnit.value.Value, request.targetunit);
             if (baseUnit.alert != null)
             {
                 response.alert.Code = "404";
                 response.alert.Message = "Common.UnitsCalc.Convert.Simple: Target unit not found";
+                response.alert.Level = "error";
+                return response;
+            }
+            // A target with another primary unit (mass to volume, say) has no conversion.
+            if (Cache.Derivative[request.targetunit].id != response.baseunit)
+            {
+                response.alert.Code = "400";
+                response.alert.Message = "Common.UnitsCalc.Convert.Simple: Units of different quantities";
                 response.alert.Level = "error";
                 return response;
             }

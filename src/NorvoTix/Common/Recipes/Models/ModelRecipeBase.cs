@@ -366,7 +366,7 @@ namespace NorvoTix.Common.Recipes.Models
         /// Срок действия рецепта в UnixTime. Общий срок действия рецепта - ограничен 364 днем.
         /// По истечении указанного срока рецепт считается недействительным.
         /// </summary>
-        [BsonElement] public long DateEnd { get; set; } = SMDateTime.Converter.DateTimeToUnixTime(DateTime.Now.AddYears(1));
+        [BsonElement] public long DateEnd { get; set; } = SMDateTime.Converter.DateTimeToUnixTime(DateTime.Now.AddDays(364));
         #endregion
     }
 
