@@ -1514,20 +1514,7 @@ namespace NorvoTix.Common
             // Converts a library 52 big id to the composite key. For example, 520000123 gives
             // (520000123 - 520000000) * 10000 + 52 = 1230052.
             System.UInt64 longId = ((System.UInt64)bigId - 520000000) * 10000 + 0x34;
-            // Read under the lock, since MNNInitialize adds names under the write lock.
-            locker.EnterReadLock();
-            try
-            {
-                if (_mnn.Nominative.ContainsKey(longId))
-                {
-                    return _mnn.Nominative[longId];
-                }
-                return null;
-            }
-            finally
-            {
-                locker.ExitReadLock();
-            }
+            return GetMNNNominative(longId);
         }
 
         /// <summary>
@@ -1562,20 +1549,7 @@ namespace NorvoTix.Common
         public static string GetMNNGenitive(System.UInt32 bigId)
         {
             System.UInt64 longId = ((System.UInt64)bigId - 520000000) * 10000 + 0x34;
-            // Read under the lock, since MNNInitialize adds names under the write lock.
-            locker.EnterReadLock();
-            try
-            {
-                if (_mnn.Genitive.ContainsKey(longId))
-                {
-                    return _mnn.Genitive[longId];
-                }
-                return null;
-            }
-            finally
-            {
-                locker.ExitReadLock();
-            }
+            return GetMNNGenitive(longId);
         }
 
         public class ResponseMNNName
