@@ -29,7 +29,7 @@ namespace NorvoTix.Common.Drugs.Models
 		public bool? once { get; set; }
 		[BsonElement]
 		[BsonIgnoreIfNull]
-		public List<AppointmentСalendar> appointmentСalendar { get; set; }
+		public List<AppointmentCalendar> appointmentСalendar { get; set; }
 		/// <summary>
 		/// Deep copy; an empty interval or calendar list becomes null in the clone rather than an
 		/// empty list.
@@ -55,10 +55,10 @@ namespace NorvoTix.Common.Drugs.Models
 			}
 			if (appointmentСalendar != null && appointmentСalendar.Count > 0)
 			{
-				t.appointmentСalendar = new List<AppointmentСalendar>(appointmentСalendar.Count);
+				t.appointmentСalendar = new List<AppointmentCalendar>(appointmentСalendar.Count);
 				foreach (var x in appointmentСalendar)
 				{
-					t.appointmentСalendar.Add((AppointmentСalendar)x.Clone());
+					t.appointmentСalendar.Add((AppointmentCalendar)x.Clone());
 				}
 			}
 			return t;

@@ -7,7 +7,7 @@ namespace NorvoTix.Common.Drugs.Models
     /// <summary>
     /// Календарь назначений
     /// </summary>
-    public class AppointmentСalendar : ICloneable
+    public class AppointmentCalendar : ICloneable
     {
         /// <summary>
         /// Дата, для которой сформирован календарь
@@ -22,14 +22,14 @@ namespace NorvoTix.Common.Drugs.Models
         /// </summary>
         [BsonElement]
         [BsonIgnoreIfNull]
-        public List<AppointmentСalendarItem> timeReceipt { get; set; } = new List<AppointmentСalendarItem>();
+        public List<AppointmentCalendarItem> timeReceipt { get; set; } = new List<AppointmentCalendarItem>();
 
         /// <summary>
         /// Deep copy; each calendar item is cloned individually.
         /// </summary>
         public object Clone()
         {
-            var t = new AppointmentСalendar
+            var t = new AppointmentCalendar
             {
                 date=date
             };
@@ -38,7 +38,7 @@ namespace NorvoTix.Common.Drugs.Models
             {
                 foreach (var x in timeReceipt)
                 {
-                    t.timeReceipt.Add((AppointmentСalendarItem)x.Clone());
+                    t.timeReceipt.Add((AppointmentCalendarItem)x.Clone());
                 }
             }
             return t;
@@ -48,7 +48,7 @@ namespace NorvoTix.Common.Drugs.Models
     /// <summary>
     /// Объект описывающий конкретное время приема и дозу для препарата
     /// </summary>
-    public class AppointmentСalendarItem : ICloneable
+    public class AppointmentCalendarItem : ICloneable
     {
         /// <summary>
         /// часы приема препарата
