@@ -72,51 +72,46 @@ namespace Common.UnitsCalc
                 return response;
             }
 
-            //дозировки из строки в мг
-            List<List<dosagetmp>> dosages = new List<List<dosagetmp>>();
-            dosages.Add(new List<dosagetmp>());
-
             dosagestring = dosagestring.Trim();
             // A percent form becomes mg per ml at percent times ten, so "5%" becomes "50мг/мл".
             // Anything after the percent sign is dropped.
-            string[] ddd = dosagestring.Split(new Char[] { '%' });
-            if (ddd.Length > 1 && double.TryParse(ddd[0], out double perc))
+            string[] percentParts = dosagestring.Split(new Char[] { '%' });
+            if (percentParts.Length > 1 && double.TryParse(percentParts[0], out double perc))
             {
                 dosagestring = string.Format("{0}мг/мл", perc * 10);
             }
             // Slash parts map to dose / calculation amount / duration. With four or more parts all
             // three stay null and nothing is converted.
-            string[] daelemodel = dosagestring.Split(new Char[] { '/' });
+            string[] parts = dosagestring.Split(new Char[] { '/' });
             List<(double? value, string unit)> dosage = null;
             List<(double? value, string unit)> calc = null;
             List<(double? value, string unit)> time = null;
             HashSet<string> searchnames = new HashSet<string>();
-            Dictionary<string, string> names = new Dictionary<string, string>();
             Dictionary<string, string> namesoriginal = new Dictionary<string, string>();
-            switch (daelemodel.Length)
+            switch (parts.Length)
             {
                 case 1:
-                    ParseDVKresult answ = ParseDVK(daelemodel[0]);
+                    ParseDVKresult answ = ParseDVK(parts[0]);
                     dosage = answ.result;
                     searchnames.UnionWith(answ.unitnames);
                     break;
                 case 2:
-                    answ = ParseDVK(daelemodel[0]);
+                    answ = ParseDVK(parts[0]);
                     dosage = answ.result;
                     searchnames.UnionWith(answ.unitnames);
-                    answ = ParseDVK(daelemodel[1]);
+                    answ = ParseDVK(parts[1]);
                     calc = answ.result;
                     searchnames.UnionWith(answ.unitnames);
                     break;
                 case 3:
-                    answ = ParseDVK(daelemodel[0]);
+                    answ = ParseDVK(parts[0]);
                     dosage = answ.result;
                     searchnames.UnionWith(answ.unitnames);
-                    answ = ParseDVK(daelemodel[1]);
+                    answ = ParseDVK(parts[1]);
                     calc = answ.result;
                     searchnames.UnionWith(answ.unitnames);
                     //На первый взгляд это бессмысленно, но если в исходной строке встретятся другие знаки кроме 1,2,3 то нужно будет обработать и их 
-                    answ = ParseDVK(daelemodel[2]);
+                    answ = ParseDVK(parts[2]);
                     time = answ.result;
                     searchnames.UnionWith(answ.unitnames);
                     break;
@@ -156,16 +151,12 @@ namespace Common.UnitsCalc
                     {
                         if (namesc.Result[i] != null && namesc.Result[i].Count > 0)
                         {
-                            string nameguid = namesc.Result[i][0].Id.ToString();
-                            // Several texts can resolve to one concept. names keeps the first name
-                            // per id, and namesoriginal maps each written text to its id.
-                            if (!names.ContainsKey(nameguid))
-                            {
-                                names.Add(nameguid, namesc.Result[i][0].Name);
-                            }
+                            string nameid = namesc.Result[i][0].Id.ToString();
+                            // Several texts can resolve to one concept; namesoriginal maps each
+                            // written text to its id.
                             if (!namesoriginal.ContainsKey(searchnames_l[i]))
                             {
-                                namesoriginal.Add(searchnames_l[i], nameguid);
+                                namesoriginal.Add(searchnames_l[i], nameid);
                             }
                         }
                     }
@@ -331,12 +322,11 @@ namespace Common.UnitsCalc
             // unit. Both '.' and ',' become ',' in the number, so parsing follows the current
             // culture's decimal separator. Spaces and other signs are dropped, so "2.5 мг" gives
             // 2,5 and "мг".
-            char[] twoNumber = unsplitData.ToCharArray();
             string firstNumber = string.Empty;
             string unit = string.Empty;
 
 
-            foreach (char c in twoNumber)
+            foreach (char c in unsplitData)
             {
                 if (char.IsDigit(c))
                 {
