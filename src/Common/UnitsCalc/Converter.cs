@@ -224,9 +224,6 @@ namespace Common.UnitsCalc
                     response.alert.Title = "BadRequest";
                     return response;
                 }
-                string origunitguid = names.Result[0][0].Id.ToString();
-                string targetunitguid = names.Result[0][0].Id.ToString();
-
                 // Conversion runs on concept ids, which are the keys of Cache.Derivative, not on
                 // the texts the user wrote.
                 AnswerSimple calc = Converter.Simple(new RequestConvert() { originalunit = names.Result[0][0].Id.ToString(), targetunit = names.Result[1][0].Id.ToString(), value = request.value });
@@ -275,12 +272,11 @@ namespace Common.UnitsCalc
                 }
 
 
-                uint base64;
                 // The base unit is named only when its id parses as an unsigned number. Otherwise
                 // the base name fields stay empty.
-                if (uint.TryParse(calc.baseunit, out base64))
+                if (uint.TryParse(calc.baseunit, out uint baseunitid))
                 {
-                    NorvoTix.Common.Cache.ResponseName basename = NorvoTix.Common.Cache.GetUnit(base64, request.lang);
+                    NorvoTix.Common.Cache.ResponseName basename = NorvoTix.Common.Cache.GetUnit(baseunitid, request.lang);
                     if (basename.alert != null && basename.alert.Code != "200")
                     {
                         response.alert.Code = basename.alert.Code;

@@ -326,10 +326,9 @@ namespace NorvoTix.Common.UnitsCalc
                 // The base unit is named only when its id is numeric. For an unknown original
                 // unit, Simple has already failed, so this branch is reached only with ids from
                 // Derivative.
-                uint bc;
-                if (uint.TryParse(answer.baseunit, out bc))
+                if (uint.TryParse(answer.baseunit, out uint baseunitid))
                 {
-                    unit = Common.Cache.GetUnit(bc, request.lang);
+                    unit = Common.Cache.GetUnit(baseunitid, request.lang);
                     if (unit.alert != null && unit.alert.Code != "200")
                     {
                         response.alert.Code = unit.alert.Code;
