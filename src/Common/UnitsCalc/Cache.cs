@@ -26,8 +26,8 @@ namespace Common.UnitsCalc
         {
             try
             {
-                var d = Derivative;
-                var c = Complex;
+                _ = Derivative;
+                _ = Complex;
             }
             catch { }
         }

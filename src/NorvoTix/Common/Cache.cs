@@ -250,35 +250,35 @@ namespace NorvoTix.Common
                     // A second query fetches "short" and "name" text fields for every unit, dosage
                     // form and drug method node collected above.
                     System.Collections.Generic.List<uint> needNamesQuery = needNames.ToList();
-                    needNamesQuery.AddRange(needNamesLF.ToList());
-                    needNamesQuery.AddRange(locales.IdDrugMethods.Keys.ToList());
-                    var rr = CoreApi.UmkbApi.Umkb.GetNameDetailsDB(new UMKBCoreAPI.Models.Api.Requests.Umkb.RequestKeyLibIds()
+                    needNamesQuery.AddRange(needNamesLF);
+                    needNamesQuery.AddRange(locales.IdDrugMethods.Keys);
+                    var nameDetails = CoreApi.UmkbApi.Umkb.GetNameDetailsDB(new UMKBCoreAPI.Models.Api.Requests.Umkb.RequestKeyLibIds()
                     {
                         IsForcedDefaultLocale = true,
-                        BigIds = needNamesQuery.Select(x => x).ToList(),
+                        BigIds = needNamesQuery,
                         Locale = locale,
                         ResponseTypeID = UMKBCoreAPI.Models.Enums.ResponseTypeID.asObject
                     });
-                    if (rr == null)
+                    if (nameDetails == null)
                     {
                         return new System.Exception("UMKB.GetNameDetailsDB: return Response null");
                     }
-                    if (rr.Alert == null)
+                    if (nameDetails.Alert == null)
                     {
                         return new System.Exception("UMKB.GetNameDetailsDB: return Alert null");
                     }
-                    if (rr.Alert.Code != "200")
+                    if (nameDetails.Alert.Code != "200")
                     {
-                        return new System.Exception("UMKB.GetNameDetailsDB: " + rr.Alert.Message);
+                        return new System.Exception("UMKB.GetNameDetailsDB: " + nameDetails.Alert.Message);
                     }
-                    if (rr.Result == null || rr.Result.Count < 0)
+                    if (nameDetails.Result == null || nameDetails.Result.Count < 0)
                     {
                         return new System.Exception("UMKB.GetNameDetailsDB: return Result null");
                     }
 
                     // Each result field carries its library and MasterId; the full id is rebuilt
                     // as lib * 10000000 + MasterId where the maps need it.
-                    foreach (var itemdbres in rr.Result)
+                    foreach (var itemdbres in nameDetails.Result)
                     {
                         uint v = 0;
                         foreach (var itemres in itemdbres.Value)
@@ -449,7 +449,7 @@ namespace NorvoTix.Common
         {
             // Null or empty uid returns null, not an empty list, which is the same result as a
             // miss.
-            if (uid == null || string.IsNullOrEmpty(uid))
+            if (string.IsNullOrEmpty(uid))
             {
                 return null;
             }
@@ -459,7 +459,7 @@ namespace NorvoTix.Common
             {
                 // Table data lives only under "ru"; with no "ru" locale loaded every lookup
                 // misses.
-                if (_locales.ContainsKey("ru") && _locales["ru"].CacheTableData.ContainsKey(uid) && _locales["ru"].CacheTableData.ContainsKey(uid))
+                if (_locales.ContainsKey("ru") && _locales["ru"].CacheTableData.ContainsKey(uid))
                 {
                     if (_locales["ru"].CacheTableData[uid] != null)
                     {
@@ -713,7 +713,7 @@ namespace NorvoTix.Common
                     {
                         if (!string.IsNullOrEmpty(cache.Key) && cache.Value != null && cache.Value.Count == 1 && cache.Value[0].type == TableData.type && cache.Value[0].unit_1 == TableData.unit_1 && cache.Value[0].value_1 == TableData.value_1)
                         {
-                            keyValuePair = new KeyValuePair<string, List<ScheduleItem>>(cache.Key.ToString(), cache.Value.ToList());
+                            keyValuePair = new KeyValuePair<string, List<ScheduleItem>>(cache.Key, cache.Value.ToList());
                         }
                     }
                 }
@@ -770,7 +770,7 @@ namespace NorvoTix.Common
                             }
                             if (find)
                             {
-                                keyValuePair = new KeyValuePair<string, List<ScheduleItem>>(cache.Key.ToString(), cache.Value.ToList());
+                                keyValuePair = new KeyValuePair<string, List<ScheduleItem>>(cache.Key, cache.Value.ToList());
                                 // Stops at the first match, unlike the single-item overload.
                                 break;
                             }
@@ -954,19 +954,19 @@ namespace NorvoTix.Common
             }
             if (x.ContainsKey(id) && x[id] != null)
             {
-                var temp_pair = new ScheduleItem()
+                var row = new ScheduleItem()
                 {
                     id = service.EncryptBigId(x[id].id),
                     type = x[id].type,
                     value_1 = x[id].value_1 * value,
                     unit_1 = x[id].unit_1
                 };
-                // Matching ignores id, so the encrypted id in temp_pair does not affect the
+                // Matching ignores id, so the encrypted id in row does not affect the
                 // search.
-                var r = GetByTableData(temp_pair);
+                var r = GetByTableData(row);
                 if (r == null)
                 {
-                    return new KeyValuePair<string, List<ScheduleItem>>(id, new List<ScheduleItem>() { temp_pair });
+                    return new KeyValuePair<string, List<ScheduleItem>>(id, new List<ScheduleItem>() { row });
                 }
                 return r;
             }
@@ -1073,17 +1073,17 @@ namespace NorvoTix.Common
             var x = XFreq(locale);
             if (x.ContainsKey(id) && x[id] != null)
             {
-                var temp_pair = new ScheduleItem()
+                var row = new ScheduleItem()
                 {
                     id = service.EncryptBigId(x[id].id),
                     type = x[id].type,
                     value_1 = x[id].value_1 * value,//количество приемов в день
                     unit_1 = x[id].unit_1
                 };
-                var r = GetByTableData(temp_pair);
+                var r = GetByTableData(row);
                 if (r == null)
                 {
-                    return new KeyValuePair<string, List<ScheduleItem>>(id, new List<ScheduleItem>() { temp_pair });
+                    return new KeyValuePair<string, List<ScheduleItem>>(id, new List<ScheduleItem>() { row });
                 }
                 return r;
             }

@@ -21,8 +21,8 @@ namespace NorvoTix.Common.UnitsCalc
         {
             try
             {
-                var g = Derivative;
-                var k = Complex;
+                _ = Derivative;
+                _ = Complex;
             }
             catch { }
         }
