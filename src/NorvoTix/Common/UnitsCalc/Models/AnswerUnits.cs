@@ -24,11 +24,11 @@ namespace NorvoTix.Common.UnitsCalc.Models
         public AnswerUnits(AnswerUnits answerUnits)
         {
             // ToDictionary throws on a duplicate key, but source keys are already unique.
-            units = answerUnits.units.ToDictionary(t => string.Copy(t.Key), t => new List<complexUnit>(t.Value.Select(x => new complexUnit(){action = x.action, id = x.id, value = x.value})));
-            unitrefs = answerUnits.unitrefs.ToDictionary(t => string.Copy(t.Key), t => new HashSet<string>(t.Value.Select(x => string.Copy(x))));
-            unitpharm = new HashSet<string>(answerUnits.unitpharm.Select(x => string.Copy(x)));
-            names = answerUnits.names.ToDictionary(t => string.Copy(t.Key), t => string.Copy(t.Value));
-            nameshort = answerUnits.nameshort.ToDictionary(t => string.Copy(t.Key), t => string.Copy(t.Value));
+            units = answerUnits.units.ToDictionary(t => t.Key, t => new List<complexUnit>(t.Value.Select(x => new complexUnit(){action = x.action, id = x.id, value = x.value})));
+            unitrefs = answerUnits.unitrefs.ToDictionary(t => t.Key, t => new HashSet<string>(t.Value));
+            unitpharm = new HashSet<string>(answerUnits.unitpharm);
+            names = new Dictionary<string, string>(answerUnits.names);
+            nameshort = new Dictionary<string, string>(answerUnits.nameshort);
         }
         public Dictionary<string, List<complexUnit>> units { get; set; }
         public Dictionary<string, HashSet<string>> unitrefs { get; set; }
