@@ -59,7 +59,7 @@ namespace NorvoTix.Common.UnitsCalc
             return new RequestGetSemanticBigId()
             {
                 LibId = new List<string>() { "560000387", "560000132" }, //Единицы измерения | сложные единицы измерения
-                Lib = new List<ushort>() { 0x38 },
+                Lib = Consts.Units.lib,
                 Level = new List<ushort>() { 1050, 1051 },
                 Deep = 10,
                 Locale = locale,
