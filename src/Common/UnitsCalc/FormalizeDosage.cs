@@ -25,7 +25,7 @@ namespace Common.UnitsCalc
 
             if (response.dosage_unit_id > 0)
             {
-                NorvoTix.Common.Cache.ResponseName dosageunit = NorvoTix.Common.Cache.GetUnit((uint)response.dosage_unit_id, request.lang);
+                NorvoTix.Common.Cache.ResponseName dosageunit = NorvoTix.Common.Cache.GetUnit(response.dosage_unit_id, request.lang);
                 if (!string.IsNullOrEmpty(dosageunit.value))
                 {
                     if (string.IsNullOrEmpty(dosageunit.valueshort))
@@ -37,7 +37,7 @@ namespace Common.UnitsCalc
 
             if (response.use_calc_unit_id > 0)
             {
-                NorvoTix.Common.Cache.ResponseName calc_unit = NorvoTix.Common.Cache.GetUnit((uint)response.use_calc_unit_id, request.lang);
+                NorvoTix.Common.Cache.ResponseName calc_unit = NorvoTix.Common.Cache.GetUnit(response.use_calc_unit_id, request.lang);
                 if (!string.IsNullOrEmpty(calc_unit.value))
                 {
                     if (string.IsNullOrEmpty(calc_unit.valueshort))
@@ -49,7 +49,7 @@ namespace Common.UnitsCalc
 
             if (response.use_duration_unit_id > 0)
             {
-                NorvoTix.Common.Cache.ResponseName duration_unit = NorvoTix.Common.Cache.GetUnit((uint)response.use_duration_unit_id, request.lang);
+                NorvoTix.Common.Cache.ResponseName duration_unit = NorvoTix.Common.Cache.GetUnit(response.use_duration_unit_id, request.lang);
                 if (!string.IsNullOrEmpty(duration_unit.value))
                 {
                     if (string.IsNullOrEmpty(duration_unit.valueshort))
