@@ -115,7 +115,6 @@ namespace NorvoTix.Common
             const string LFormId = "690000947";
             const string DrugMethodsId = "260000079";
             const string FreqPeriodsId = "260000208";
-            const string PackId = "750266144";//420005809
             const string UnitsId = "560000387";
             const string UnitsNId = "560000132";
             const string SystemSPId = "260001897";//bigid_od_type_id == 32 - системное специализированное программное обеспечение | Один тип объекта может быть связан только с одним типом (кроме себя, то есть включая саму себя)
